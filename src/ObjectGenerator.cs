@@ -59,7 +59,7 @@ public class ObjectGenerator : MonoBehaviour {
 		Obj o;
 		// The enemy chance is the difficulty plus 0.1; otherwise the box table is used, and it is
 		// mostly Nothing.
-		if (Random.value < GM.getDifficulty((int)(objPos.y/6.4f))+0.1f) {
+		if (Random.value < GM.getDifficulty(thisFloor)+0.1f) {
 			// Each zone spans 64 floors, and anything above 192 uses the zone 4 tables.
 			if(thisFloor <= 64){
 				o = RandomObj(Zone1Enemy);
