@@ -62,6 +62,7 @@ public class GM : MonoBehaviour {
 		maxFuel = 64;
 		fuel = 64;
 		maxPlayerY = 0;
+		playerFloor = 0;
 		playerIsInShop = false;
 		teslaAttacking = false;
 
