@@ -216,7 +216,7 @@ public static class Scenes {
 		var rabbit = Spawned("Rabbit", 1);
 		Set(rabbit.AddComponent<Rabbit>(), "whatIsGround", (LayerMask)(1 << GroundLayer));
 		rabbit.AddComponent<Animator>();
-		Make("GroundCheck", rabbit, 0, -0.7f);
+		Make("GroundCheck", rabbit, 0, -0.65f);
 		var sweeper = Spawned("Sweeper", 1);
 		sweeper.AddComponent<Sweeper>();
 		areaGenerator = Make("AreaGenerator");

@@ -117,7 +117,8 @@ namespace UnityEngine {
 
 		/// <summary>
 		/// A body moving down onto a solid box of something that is not a falling body (no
-		/// Rigidbody2D, or one that is held, kinematic or weightless) is set on top of it.
+		/// Rigidbody2D, or one that is held, kinematic or weightless) is set on top of it, after
+		/// it has moved this step.
 		/// </summary>
 		static void Land(Rigidbody2D body, List<BoxCollider2D> boxes, float dt) {
 			foreach (BoxCollider2D own in body.GetComponents<BoxCollider2D>()) {
@@ -137,7 +138,9 @@ namespace UnityEngine {
 				HingeJoint2D hinge = under.GetComponent<HingeJoint2D>();
 				if (hinge) hinge.reactionForce += new Vector2(0, -body.velocity.y / dt);
 				body.transform.position += new Vector3(0, top - min.y, 0);
-				body.velocity = new Vector2(body.velocity.x, 0);
+				// Friction (0.4, as by default in Unity) slows what stands on a box and nothing drives.
+				float speed = Math.Max(0, Math.Abs(body.velocity.x) - 0.4f * 9.81f * Math.Abs(body.gravityScale) * dt);
+				body.velocity = new Vector2(Math.Sign(body.velocity.x) * speed, 0);
 				return;
 			}
 		}
