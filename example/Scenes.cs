@@ -16,8 +16,8 @@ public static class Scenes {
 		if (areaGenerator != null) return;
 		Prefabs();
 		Engine.Levels["Title"] = Title;
-		Engine.Levels["Main"] = () => Main(false);
-		Engine.Levels["Tutorial"] = () => Main(true);
+		Engine.Levels["Main"] = () => MainLevel(false);
+		Engine.Levels["Tutorial"] = () => MainLevel(true);
 	}
 
 	static GameObject Make(string name, GameObject parent = null, float x = 0, float y = 0) {
@@ -54,7 +54,7 @@ public static class Scenes {
 		arrow.AddComponent<AudioSource>();
 	}
 
-	static void Main(bool tutorial) {
+	static void MainLevel(bool tutorial) {
 		var player = Make("Player", null, 6.4f, 1.6f);
 		player.tag = "Player";
 		var gunHand = Make("GunHand", player, 0.6f, 0);

@@ -12,7 +12,7 @@ public class PlayerTests {
 		float top = 0;
 		for (int i = 0; i < 80; i++) {
 			Play.Frames(1);
-			top = Mathf.Max(top, Player.transform.position.y);
+			top = System.Math.Max(top, Player.transform.position.y);
 		}
 		return top;
 	}

@@ -10,13 +10,11 @@ namespace UnityEngine {
 		public static Vector2 up { get { return new Vector2(0, 1); } }
 		public static Vector2 right { get { return new Vector2(1, 0); } }
 		public static Vector2 operator +(Vector2 a, Vector2 b) { return new Vector2(a.x + b.x, a.y + b.y); }
-		public static Vector2 operator -(Vector2 a, Vector2 b) { return new Vector2(a.x - b.x, a.y - b.y); }
 		public static Vector2 operator -(Vector2 a) { return new Vector2(-a.x, -a.y); }
 		public static Vector2 operator *(Vector2 a, float d) { return new Vector2(a.x * d, a.y * d); }
 		public static Vector2 operator *(float d, Vector2 a) { return a * d; }
 		public static implicit operator Vector3(Vector2 v) { return new Vector3(v.x, v.y, 0); }
 		public static implicit operator Vector2(Vector3 v) { return new Vector2(v.x, v.y); }
-		public override string ToString() { return "(" + x.ToString("0.00") + ", " + y.ToString("0.00") + ")"; }
 	}
 
 	public struct Vector3 {
@@ -68,7 +66,6 @@ namespace UnityEngine {
 		public static float Sign(float f) { return f >= 0 ? 1 : -1; }
 		public static float Abs(float f) { return Math.Abs(f); }
 		public static int Abs(int i) { return Math.Abs(i); }
-		public static float Max(float a, float b) { return Math.Max(a, b); }
 		public static int Max(int a, int b) { return Math.Max(a, b); }
 		public static float Round(float f) { return (float)Math.Round(f); }
 		public static int RoundToInt(float f) { return (int)Math.Round(f); }
@@ -83,8 +80,8 @@ namespace UnityEngine {
 		public static int seed { set { generator = new System.Random(value); } }
 		/// <summary>From 0 to 1, both included.</summary>
 		public static float value { get { return (float)(generator.Next(0, 16777217) / 16777216.0); } }
-		/// <summary>The upper bound is excluded; where it is not above the lower, the lower comes back.</summary>
-		public static int Range(int min, int max) { return max > min ? generator.Next(min, max) : min; }
+		/// <summary>The upper bound is excluded.</summary>
+		public static int Range(int min, int max) { return generator.Next(min, max); }
 	}
 
 	public static class Time {

@@ -23,7 +23,6 @@ namespace UnityEngine {
 	public class Animator : Behaviour {
 		[NonSerialized] Dictionary<string, bool> bools = new Dictionary<string, bool>();
 		public void SetBool(string name, bool value) { bools[name] = value; }
-		public bool GetBool(string name) { return bools.TryGetValue(name, out bool value) && value; }
 	}
 
 	/// <summary>Has no sound of its own: it only keeps whether it plays.</summary>
