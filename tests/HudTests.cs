@@ -5,30 +5,27 @@ using Xunit;
 public class HudTests {
 	static string Text(string name) { return GameObject.Find(name).GetComponent<TextMesh>().text; }
 
-	static void Hold(float x, float y) {
-		Play.Player.rigidbody2D.isKinematic = true;
-		Play.Player.transform.position = new Vector3(x, y, 0);
+	/// <summary>Puts the item where the player stands and holds Down on it.</summary>
+	static void Take(string item) {
+		Play.Spawn("Prefabs/Items/" + item, 6.4f, 1.6f);
+		Play.Frames(2, "Down");
 	}
 
 	[Fact]
 	public void HoldingDownOnItemsTakesThemAndTheirPack() {
 		Play.EmptyMain();
-		Play.Spawn("Prefabs/Items/ZDMG", 6.4f, 1.6f);
-		Play.Frames(2, "Down");
+		Take("ZDMG");
 		Assert.Equal(1, GM.zDamageUG);
 		Assert.Equal("+1", Text("ZDMG"));
 		Assert.Equal(0, Play.Count("ZDMG"));
 		Assert.True(SE.audioSources[3].isPlaying);
 
 		GM.fuel = 40;
-		Play.Spawn("Prefabs/Items/ENR", 6.4f, 1.6f);
-		Play.Frames(2, "Down");
+		Take("ENR");
 		Assert.Equal(56, GM.fuel);
-		Play.Spawn("Prefabs/Items/ENR_HALF", 6.4f, 1.6f);
-		Play.Frames(2, "Down");
+		Take("ENR_HALF");
 		Assert.Equal(64, GM.fuel);
-		Play.Spawn("Prefabs/Items/MAXE", 6.4f, 1.6f);
-		Play.Frames(2, "Down");
+		Take("MAXE");
 		Assert.Equal(72, GM.maxFuel);
 
 		Play.Spawn("Prefabs/Chunks/EnergyShop", 6.4f, 3.2f);
@@ -81,7 +78,7 @@ public class HudTests {
 		Assert.InRange(shown.Count(s => s), 20, 30);
 		Assert.Equal(2, shown.Skip(1).Where((s, i) => s != shown[i]).Count());
 
-		Hold(6.4f, 6.4f * 40 + 1.6f);
+		Play.Hold(6.4f, 6.4f * 40 + 1.6f);
 		Play.Frames(1);
 		Assert.Equal("41F", Text("FloorText"));
 	}
@@ -90,7 +87,7 @@ public class HudTests {
 	public void FloorIsCountedFromTheHeight() {
 		Play.EmptyMain();
 		foreach (var (y, floor) in new[] { (0.79f, 0), (0.8f, 1), (7.15f, 1), (7.25f, 2), (6.4f * 255 + 0.8f, 256) }) {
-			Hold(6.4f, y);
+			Play.Hold(6.4f, y);
 			Play.Frames(1);
 			Assert.Equal(floor, GM.playerFloor);
 		}
@@ -111,7 +108,7 @@ public class HudTests {
 	public void SpeedrunStartsWithSBeforeFloorTwoAndTimesFromThereToTheClear() {
 		Play.EmptyMain();
 		Assert.Equal("PRESS [S] TO START SPEEDRUN", Text("TimerText").Trim());
-		Hold(6.4f, 8);
+		Play.Hold(6.4f, 8);
 		Play.Frames(1);
 		Play.Frames(1, "S");
 		Assert.Null(GameObject.Find("SpeedrunStarter"));
@@ -122,7 +119,7 @@ public class HudTests {
 		Assert.True(GM.speedrunMode);
 		Play.Frames(50);
 		Assert.Equal("TIME 00:00", Text("TimerText"));
-		Hold(6.4f, 8);
+		Play.Hold(6.4f, 8);
 		Play.Frames(110);
 		Assert.Equal("TIME 00:02", Text("TimerText"));
 		GM.gameClear = true;

@@ -31,6 +31,12 @@ static class Play {
 
 	public static GameObject Player { get { return GameObject.FindGameObjectWithTag("Player"); } }
 
+	/// <summary>Holds the player still at a place, out of gravity's reach.</summary>
+	public static void Hold(float x, float y) {
+		Player.rigidbody2D.isKinematic = true;
+		Player.transform.position = new Vector3(x, y, 0);
+	}
+
 	public static GameObject Spawn(string path, float x, float y) {
 		return (GameObject)Object.Instantiate(Resources.Load(path), new Vector3(x, y, 0), Quaternion.identity);
 	}

@@ -211,8 +211,7 @@ public class PlayerTests {
 	public void FloorTwoHundredFiftySixClearsTheGame() {
 		Play.EmptyMain();
 		GameObject box = Play.Spawn("Prefabs/Objects/Box", 30, 1.6f);
-		Player.rigidbody2D.isKinematic = true;
-		Player.transform.position = new Vector3(6.4f, 6.4f * 255 + 1.6f, 0);
+		Play.Hold(6.4f, 6.4f * 255 + 1.6f);
 		Play.Frames(3);
 		Assert.True(GM.gameClear);
 		Assert.False(box);

@@ -23,18 +23,13 @@ public class TowerTests {
 		return Play.All<AreaGenerator>().Single(a => Mathf.RoundToInt(a.transform.position.y / 102.4f) == index);
 	}
 
-	static void Hold(float x, float y) {
-		Play.Player.rigidbody2D.isKinematic = true;
-		Play.Player.transform.position = new Vector3(x, y, 0);
-	}
-
 	[Fact]
 	public void SectionMapHasWallsGapsASafetyZoneAnOpenBottomAndMarkerFloor() {
 		Play.Load("Main");
 		Play.Frames(1);
 		foreach (int index in new[] { 0, 3 }) {
 			if (index == 3) {
-				Hold(6.4f, 358.4f);
+				Play.Hold(6.4f, 358.4f);
 				Play.Frames(1);
 			}
 			string[,] map = Map(Section(index));
@@ -60,7 +55,7 @@ public class TowerTests {
 		Play.Frames(1);
 		Assert.NotEmpty(Section(0).transform.Cast<Transform>());
 		Assert.Empty(Section(2).transform.Cast<Transform>());
-		Hold(6.4f, 256);
+		Play.Hold(6.4f, 256);
 		Play.Frames(1);
 		Assert.Empty(Section(0).transform.Cast<Transform>());
 		Assert.NotEmpty(Section(2).transform.Cast<Transform>());
@@ -96,15 +91,9 @@ public class TowerTests {
 		for (int i = 0; i < 20; i++) Play.Spawn("Prefabs/Chunks/ItemShop", 12.8f * i, 3.2f);
 		Play.Frames(1);
 		foreach (ItemGenerator shop in Play.All<ItemGenerator>()) {
-			var items = shop.Items();
+			var items = shop.transform.Cast<Transform>().Select(t => t.GetComponent<ItemBehavior>()).Where(i => i).Select(i => i.thisItem).ToArray();
 			Assert.Equal(3, items.Distinct().Count());
 			Assert.DoesNotContain(ItemBehavior.Item.ENR, items);
 		}
-	}
-}
-
-static class ShopItems {
-	public static ItemBehavior.Item[] Items(this ItemGenerator shop) {
-		return shop.transform.Cast<Transform>().Select(t => t.GetComponent<ItemBehavior>()).Where(i => i).Select(i => i.thisItem).ToArray();
 	}
 }

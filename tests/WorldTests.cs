@@ -198,7 +198,7 @@ public class WorldTests {
 		Assert.Equal(48, GM.fuel, 3);
 
 		AtBeat();
-		Rigidbody2D slide = Play.Spawn("Prefabs/Chunks/SlideFloor", -20, 3.2f).GetComponentInChildren();
+		Rigidbody2D slide = Play.Spawn("Prefabs/Chunks/SlideFloor", -20, 3.2f).transform.FindChild("Strip").rigidbody2D;
 		PlayWave.beat = 0;
 		Play.Frames(2);
 		float first = slide.velocity.x;
@@ -246,8 +246,4 @@ public class WorldTests {
 class Close : IEqualityComparer<double> {
 	public bool Equals(double a, double b) { return Math.Abs(a - b) < 0.01; }
 	public int GetHashCode(double d) { return 0; }
-}
-
-static class Chunks {
-	public static Rigidbody2D GetComponentInChildren(this GameObject chunk) { return chunk.transform.FindChild("Strip").rigidbody2D; }
 }
