@@ -27,6 +27,7 @@ public class WorldTests {
 		var audio = new List<float>();
 		for (int i = 0; i < 150; i++) audio.AddRange(Engine.Frame());
 		Assert.Equal(361, music.tempo);
+		// Each voice is a square wave of 0.05: at times both sound together.
 		Assert.Contains(0.1f, audio.Select(s => (float)Math.Round(Math.Abs(s), 2)));
 		Assert.Equal(1, music.measureNum);
 		Assert.Contains(Enumerable.Range(64, 64), i => music.freqScore[1, i] != 0);
