@@ -83,6 +83,10 @@ public class WorldTests {
 		Play.Frames(40);
 		Assert.False(filter.enabled);
 		Assert.InRange(filter.cutoffFrequency, 4440, 4540);
+		Play.Frames(25, "Left");
+		Assert.True(GM.playerIsInShop);
+		Play.Frames(50, "Left");
+		Assert.False(GM.playerIsInShop);
 	}
 
 	static readonly Dictionary<string, Action> Kinds = new Dictionary<string, Action> {
