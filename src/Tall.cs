@@ -27,10 +27,7 @@ public class Tall : MonoBehaviour {
 				dontMove = true;
 				rigidbody2D.velocity = new Vector2(0, rigidbody2D.velocity.y);
 				Invoke("Flip", 1);
-			}
-			// This step still runs in the same frame the stop was set, so the stop lasts only that
-			// one step until the next FixedUpdate.
-			if (hitPointSystem.cantMoveTimer < 0) {
+			} else if (hitPointSystem.cantMoveTimer < 0) {
 				if (facingRight) {
 					rigidbody2D.velocity = new Vector2(speed, rigidbody2D.velocity.y);
 				} else {

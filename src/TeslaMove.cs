@@ -33,10 +33,9 @@ public class TeslaMove : MonoBehaviour
 				GetComponent<Rigidbody2D>().velocity = new Vector2(0, GetComponent<Rigidbody2D>().velocity.y);
 				Invoke("Flip", 1f);
 			}
-
 			// Knockback from HitPointSystem suppresses patrol speed while cantMoveTimer is
 			// non-negative.
-			if(hitPointSystem.cantMoveTimer < 0){		
+			else if(hitPointSystem.cantMoveTimer < 0){		
 				if(facingRight) GetComponent<Rigidbody2D>().velocity = new Vector2(speed, GetComponent<Rigidbody2D>().velocity.y);
 				else GetComponent<Rigidbody2D>().velocity = new Vector2(-speed, GetComponent<Rigidbody2D>().velocity.y);
 			}

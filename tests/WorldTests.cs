@@ -165,7 +165,10 @@ public class WorldTests {
 	static void Turns(string path) {
 		Play.EmptyMain();
 		GameObject walker = Play.Spawn(path, 48, 2.8f);
-		Play.Frames(130);
+		// At the ledge (about 1.3 s in) it stands still until it turns a second later.
+		Play.Frames(80);
+		Assert.Equal(0, walker.rigidbody2D.velocity.x);
+		Play.Frames(50);
 		Assert.InRange(walker.transform.position.x, 49.5f, 51.2f);
 		Assert.Equal(2.8f, walker.transform.position.y, 2);
 		Assert.Equal(-1, walker.transform.localScale.x);
