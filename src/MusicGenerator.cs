@@ -779,7 +779,7 @@ public class MusicGenerator : MonoBehaviour
 			Chord avoidChord = chordPat[chordPatNum][avoidChordNum];
 			float[] noteProb = new float[61];
 
-			if ((int)rhythm[i] == (int)Rhythm.Note) {
+			if (rhythm[i] == Rhythm.Note) {
 				// Weights for a melody attack. Chord tones of the current chord always qualify
 				// under Major and ChordOnly, but under Japanese they must also be scale tones.
 				for (int j = 0; j < noteProb.Length; j++) {
@@ -811,7 +811,7 @@ public class MusicGenerator : MonoBehaviour
 					if (closure <= 0) {
 						closure = 1;
 					}
-					noteProb[j] *= Mathf.Pow((float)closure, (float)stability);
+					noteProb[j] *= Mathf.Pow(closure, stability);
 				}
 				//Rest
 				noteProb[0] = 0f;
@@ -883,10 +883,8 @@ public class MusicGenerator : MonoBehaviour
 	private int Choose (float[] p)
 	{
 		float total = 0;
-		float output;
 		foreach (float i in p) {
-			output = (float)i;
-			total += output;
+			total += i;
 		}
 		float rd = UnityEngine.Random.value * total;
 
