@@ -90,22 +90,22 @@ public class MusicGenerator : MonoBehaviour
 		new Note[]{  //C
 			Note.C1,Note.E1,Note.G1,Note.C2
 		},
-		new Note[]{  //c
+		new Note[]{  //Cm
 			Note.C1,Note.d1,Note.G1,Note.C2
 		},
-		new Note[]{  //D
+		new Note[]{  //C7
 			Note.C1,Note.E1,Note.G1,Note.a2
 		},
-		new Note[]{  //d
+		new Note[]{  //CM7
 			Note.C1,Note.E1,Note.G1,Note.B2
 		},
-		new Note[]{  //E
+		new Note[]{  //Cm7
 			Note.C1,Note.d1,Note.G1,Note.a2
 		},
-		new Note[]{  //F
+		new Note[]{  //Csus4
 			Note.C1,Note.F1,Note.G1,Note.C2
 		},
-		new Note[]{  //f
+		new Note[]{  //Cdim
 			Note.C1,Note.d1,Note.f1,Note.C2
 		},
 	};
@@ -807,11 +807,11 @@ public class MusicGenerator : MonoBehaviour
 					// Closeness weight: 12 minus the semitone distance from the previous note,
 					// floored at 1, then raised to stability. With stability 3, a 2-semitone step
 					// weighs 10^3 = 1000 and a 7-semitone leap 5^3 = 125, so small steps dominate.
-					int closure = 12 - Mathf.Abs(j - (int)prevNote);
-					if (closure <= 0) {
-						closure = 1;
+					int closeness = 12 - Mathf.Abs(j - (int)prevNote);
+					if (closeness <= 0) {
+						closeness = 1;
 					}
-					noteProb[j] *= Mathf.Pow(closure, stability);
+					noteProb[j] *= Mathf.Pow(closeness, stability);
 				}
 				//Rest
 				noteProb[0] = 0f;
