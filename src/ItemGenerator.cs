@@ -35,9 +35,9 @@ public class ItemGenerator : MonoBehaviour {
 	void GenerateItem(Vector3 itemPos){
 		if (itemList.Count != 0) {
 			Item i = RandomItem (itemList);
-			GameObject newItem = (GameObject)Resources.Load("Prefabs/Items/" + i);
-			GameObject itemObj = (GameObject)Instantiate(newItem,itemPos,Quaternion.identity);
-			itemObj.transform.parent = gameObject.transform;
+			GameObject item = (GameObject)Resources.Load("Prefabs/Items/" + i);
+			GameObject newItem = (GameObject)Instantiate(item,itemPos,Quaternion.identity);
+			newItem.transform.parent = gameObject.transform;
 			// Removing the drawn item keeps a shop from showing the same item twice.
 			itemList.Remove(i);
 		}

@@ -92,8 +92,8 @@ public class ObjectGenerator : MonoBehaviour {
 		if (o != Obj.Nothing) {
 			// The prefab name must match the enum name exactly.
 			GameObject obj = (GameObject)Resources.Load("Prefabs/Objects/" + o);
-			GameObject objPrefab = (GameObject)Instantiate(obj,objPos,Quaternion.identity);
-			objPrefab.transform.parent = gameObject.transform;
+			GameObject newObj = (GameObject)Instantiate(obj,objPos,Quaternion.identity);
+			newObj.transform.parent = gameObject.transform;
 		}
 	}
 
