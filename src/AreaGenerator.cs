@@ -168,8 +168,7 @@ public class AreaGenerator : MonoBehaviour {
 	}
 
 	Chunk RandomChunk(Chunk[] chunkList){
-		Chunk c = chunkList[Random.Range (0,chunkList.Length)];
-		return c;
+		return chunkList[Random.Range (0,chunkList.Length)];
 	}
 
 	void CreateSafetyZone(){

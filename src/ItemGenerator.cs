@@ -12,15 +12,14 @@ public class ItemGenerator : MonoBehaviour {
 	/// Unity builds MonoBehaviours itself; this constructor fills a fresh pool for each shop.
 	/// </summary>
 	public ItemGenerator(){
-		List <Item> itemListInit = new List<Item> ();
-		itemListInit.Add (Item.ENR_HALF);
-		itemListInit.Add (Item.MAXE);
-		itemListInit.Add (Item.ZDMG);
-		itemListInit.Add (Item.ZRNG);
-		itemListInit.Add (Item.XDMG);
-		itemListInit.Add (Item.XRNG);
-		itemListInit.Add (Item.DEF);
-		itemList = itemListInit;
+		itemList = new List<Item> ();
+		itemList.Add (Item.ENR_HALF);
+		itemList.Add (Item.MAXE);
+		itemList.Add (Item.ZDMG);
+		itemList.Add (Item.ZRNG);
+		itemList.Add (Item.XDMG);
+		itemList.Add (Item.XRNG);
+		itemList.Add (Item.DEF);
 	}
 
 	/// <summary>
@@ -44,7 +43,6 @@ public class ItemGenerator : MonoBehaviour {
 	}
 
 	Item RandomItem(List<Item> itemList){
-		Item i = itemList[Random.Range(0,itemList.Count)];
-		return i;
+		return itemList[Random.Range(0,itemList.Count)];
 	}
 }

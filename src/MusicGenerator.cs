@@ -941,7 +941,6 @@ public class MusicGenerator : MonoBehaviour
 	/// </summary>
 	int keyDistance (Note note, Chord chord)
 	{
-		int distance = (12 + (int)note - (int)chordNote [(int)chord] [0]) % 12;
-		return distance;
+		return (12 + (int)note - (int)chordNote [(int)chord] [0]) % 12;
 	}
 }

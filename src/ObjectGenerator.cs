@@ -98,8 +98,7 @@ public class ObjectGenerator : MonoBehaviour {
 	}
 
 	Obj RandomObj(Obj[] objList){
-		Obj o = objList[Random.Range (0,objList.Length)];
-		return o;
+		return objList[Random.Range (0,objList.Length)];
 	}
 
 }
