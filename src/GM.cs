@@ -24,7 +24,7 @@ public class GM : MonoBehaviour {
 	private string secondText;
 	private string minuteText;
 
-	public const int FUEL_CONSUMPTION = CHUNK_SIZE;
+	public const int FUEL_CONSUMPTION = 16;
 	public static bool speedrunMode;
 	public static bool tutorialMode;
 
