@@ -17,8 +17,8 @@ public class ChunkBehavior : MonoBehaviour {
 	
 	public void ChangeSprite(int spriteNum){
 		// Sprites are named "Chunk_" followed by the number inside the Sprites/Chunk sheet.
-		string sN = "Chunk_" + spriteNum;
-		Sprite newSprite = GetSprite("Sprites/Chunk",sN);
+		string spriteName = "Chunk_" + spriteNum;
+		Sprite newSprite = GetSprite("Sprites/Chunk",spriteName);
 		SpriteRenderer sr = GetComponent<SpriteRenderer>();
 		sr.sprite = newSprite;
 	}
