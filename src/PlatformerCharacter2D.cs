@@ -117,8 +117,8 @@ public class PlatformerCharacter2D : MonoBehaviour
 
 
 		if(invincibleTimer>0){
-			// Blinks with a 0.1 s period, hidden for the upper half of each period; stays visible
-			// after game over is never forced.
+			// Blinks with a 0.1 s period, hidden for the upper half of each period; after game over
+			// the blink never shows it again.
 			if(invincibleTimer%0.1f>0.05f){
 				GetComponent<Renderer>().enabled = false;
 			}
